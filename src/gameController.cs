@@ -618,7 +618,7 @@ public class gameController : MonoBehaviour
 	            timerEndsSound.enabled = false;
 	        }
 
-	        if (levelEnd)
+	        if (levelEnd || levelLose)
 	        {
                 timeGo = false;
 	        }
@@ -786,7 +786,8 @@ public class gameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the lose screen and locks every car so no further input moves them.
+    /// Shows the lose screen, locks every car so no further input moves them and stops a running
+    /// car-change countdown.
     /// </summary>
     public void PlayerLose()
     {
@@ -796,7 +797,7 @@ public class gameController : MonoBehaviour
 
         DeactivateAllCars();
 
-        StopCoroutine(takeTimerChangeCars());
+        StopAllCoroutines();
     }
 
     public void Restart()
@@ -831,6 +832,8 @@ public class gameController : MonoBehaviour
         // window.
         if (levelEnd)
 	    {
+            globalStars = PlayerPrefs.GetInt("stars");
+
             // Indices 10 and 20 are block boundaries. Going past them needs the star totals saved
             // under starsToOpenBlock1 and starsToOpenBlock2; every other index advances freely.
             if (openedLevels[0]==10 && globalStars>=starsToOpenBlock1 || openedLevels[0]==20 && globalStars>=starsToOpenBlock2 || (openedLevels[0] != 10) && (openedLevels[0] != 20))
@@ -1021,7 +1024,7 @@ public class gameController : MonoBehaviour
 
     /// <summary>
     /// A 3-2-1 countdown before switching to the next usable car. The level clock is held for its
-    /// three seconds and restarted afterwards.
+    /// three seconds and restarted afterwards, unless paused: then Resume restarts it.
     /// </summary>
     public IEnumerator takeTimerChangeCars()
     {
@@ -1062,7 +1065,7 @@ public class gameController : MonoBehaviour
 
         changeCarTimerImage.SetActive(false);
 
-        if (_levelSet.type == LevelSettings.ComponentType.timeGame || _levelSet.type == LevelSettings.ComponentType.boxGame)
+        if (!paused && (_levelSet.type == LevelSettings.ComponentType.timeGame || _levelSet.type == LevelSettings.ComponentType.boxGame))
         {
             timeGo = true;
         }

@@ -105,6 +105,11 @@ namespace UnityEngine
         {
             coroutines.RemoveAll(c => c.Key == routine);
         }
+
+        public void StopAllCoroutines()
+        {
+            coroutines.Clear();
+        }
     }
 
     /// <summary>

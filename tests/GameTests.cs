@@ -146,8 +146,12 @@ public class GameTests
         Run("wait 2");
         Assert.Equal("1", Of<Text>("ChangeCarTimer").text);
         Assert.Equal(held, Settings.seconds);
-        Run("wait 1.02");
+        Run("click MainCamera Pause", "axis Vertical 0", "wait 1.02");
         Assert.Equal(Find("Car2").transform, Of<SmoothCamFollow>("MainCamera").target);
+        Run("wait 1");
+        Assert.Equal(held, Settings.seconds);
+        Run("click MainCamera Resume", "axis Vertical 1", "frames 2");
+        Assert.True(Settings.seconds < held);
 
         Run("wait 4.5");
         Assert.False(Of<carController>("Car2").canUse);
@@ -275,10 +279,10 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData("Level11", 19, "Level11")]
-    [InlineData("Level11", 20, "Level12")]
-    [InlineData("Level21", 39, "Level21")]
-    [InlineData("Level21", 40, "Level22")]
+    [InlineData("Level11", 16, "Level11")]
+    [InlineData("Level11", 17, "Level12")]
+    [InlineData("Level21", 36, "Level21")]
+    [InlineData("Level21", 37, "Level22")]
     public void L9_ResumeAtABlockBoundaryNeedsItsStars(string level, int stars, string next)
     {
         Level(level, "pref stars " + stars, "key LeftAlt");
