@@ -6,9 +6,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/jobs.md, then the rules they rest on, all driven through the start's own
-/// commands on the scenes that it builds. They share the engine's static state, so they run one at a
-/// time, each from empty prefs and the menu.
+/// One test for each thing that the scripts do, then the rules it rests on, all driven through the
+/// start's own commands on the scenes that it builds. They share the engine's static state, so they
+/// run one at a time, each from empty prefs and the menu.
 /// </summary>
 public class GameTests
 {
@@ -46,7 +46,7 @@ public class GameTests
     }
 
     [Fact]
-    public void M1_ChoosingALanguageSavesItMovesTheChooserAndClosesTheMenu()
+    public void ChoosingALanguageSavesItMovesTheChooserAndClosesTheMenu()
     {
         Run("click Languages Russian", "frames 1");
         Assert.Equal(3, PlayerPrefs.GetInt("language"));
@@ -64,7 +64,7 @@ public class GameTests
     }
 
     [Fact]
-    public void M2_OnlyTheChosenLanguagesSetIsShown_AndAValueOutsideHidesAll()
+    public void OnlyTheChosenLanguagesSetIsShown_AndAValueOutsideHidesAll()
     {
         Run("pref language 4", "frames 1");
         Assert.True(Active("TitleItaly"));
@@ -75,7 +75,7 @@ public class GameTests
     }
 
     [Fact]
-    public void M3_TheMenuSavesTheLevelListThatTheLevelReads()
+    public void TheMenuSavesTheLevelListThatTheLevelReads()
     {
         Assert.Equal(20, PlayerPrefs.GetInt("starsToOpenBlock1"));
         Assert.Equal(40, PlayerPrefs.GetInt("starsToOpenBlock2"));
@@ -84,7 +84,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L1_StartReadsTheSavedStateAndSetsUpByGameType()
+    public void StartReadsTheSavedStateAndSetsUpByGameType()
     {
         Level("Level1", "pref oldStarsCollected:Level1 2");
         Assert.Equal(2, Game.oldStarsCollected);
@@ -100,7 +100,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L2_TogglesFlipTheirSavedSetting()
+    public void TogglesFlipTheirSavedSetting()
     {
         Level("Level1");
         Run("click MusicToggle Click", "frames 1");
@@ -119,7 +119,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L3_TheHudFollowsTheGame()
+    public void TheHudFollowsTheGame()
     {
         Level("Level1", "set MainCamera paused true", "set MainCamera starsCollected 1");
         Assert.Equal("fps: 50", Of<Text>("FpsText").text);
@@ -134,7 +134,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L4_ParkingACarCountsDownAndMovesTheCameraOn()
+    public void ParkingACarCountsDownAndMovesTheCameraOn()
     {
         Level("Level1", "set LevelSettings type timeGame", "axis Vertical 1");
         Run("wait 1");
@@ -159,7 +159,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L5_WinningUnlocksTheNextEntryAndAddsTheStarsOnce()
+    public void WinningUnlocksTheNextEntryAndAddsTheStarsOnce()
     {
         Level("Level3", "key LeftAlt");
         Run("frames 5");
@@ -171,7 +171,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L5_AReplayAddsOnlyItsImprovement()
+    public void AReplayAddsOnlyItsImprovement()
     {
         Level("Level1", "pref stars 10", "pref oldStarsCollected:Level1 2", "key LeftAlt");
         Assert.Equal(11, PlayerPrefs.GetInt("stars"));
@@ -182,7 +182,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L6_LosingShowsTheLoseScreenAndLocksTheCars()
+    public void LosingShowsTheLoseScreenAndLocksTheCars()
     {
         Level("Level1", "axis Vertical 1");
         Run("click MainCamera PlayerLose");
@@ -193,7 +193,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L7_TheTimerCountsDownAndWarnsInTheLastSeconds()
+    public void TheTimerCountsDownAndWarnsInTheLastSeconds()
     {
         Level("Level1", "set LevelSettings type timeGame");
         Assert.Equal("00:59", Of<Text>("Timer").text);
@@ -203,7 +203,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L7_TimeOutLosesATimeGameAfter3Seconds_AndWinsAnAlternativeBoxGame()
+    public void TimeOutLosesATimeGameAfter3Seconds_AndWinsAnAlternativeBoxGame()
     {
         Level("Level1", "set LevelSettings type timeGame", "set LevelSettings minutes 0", "set LevelSettings seconds 1");
         Run("wait 1.1");
@@ -220,7 +220,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L8_FreezeHoldsTheClockForItsLength()
+    public void FreezeHoldsTheClockForItsLength()
     {
         Level("Level1", "set LevelSettings type timeGame", "set MainCamera flashTimeCount 1", "pref flash 2");
         Run("click MainCamera UseFlash", "frames 1");
@@ -241,7 +241,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L8_WithNoChargesFreezeDoesNothing()
+    public void WithNoChargesFreezeDoesNothing()
     {
         Level("Level1", "set LevelSettings type timeGame");
         float before = Settings.seconds;
@@ -252,7 +252,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L9_PauseAndResume_AfterAWinLoadsTheNextLevelWithAnAd()
+    public void PauseAndResume_AfterAWinLoadsTheNextLevelWithAnAd()
     {
         Level("Level1", "set LevelSettings type timeGame");
         Run("click MainCamera Pause", "frames 1");
@@ -283,7 +283,7 @@ public class GameTests
     [InlineData("Level11", 17, "Level12")]
     [InlineData("Level21", 36, "Level21")]
     [InlineData("Level21", 37, "Level22")]
-    public void L9_ResumeAtABlockBoundaryNeedsItsStars(string level, int stars, string next)
+    public void ResumeAtABlockBoundaryNeedsItsStars(string level, int stars, string next)
     {
         Level(level, "pref stars " + stars, "key LeftAlt");
         Run("click MainCamera Resume", "frames 2");
@@ -292,7 +292,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L10_WindowsOpenOneAtATime()
+    public void WindowsOpenOneAtATime()
     {
         Level("Level1");
         string[] opens = { "OpenOptions", "OpenOptionsHanding", "OpenLevelSelect", "ClosedLevels" };
@@ -314,7 +314,7 @@ public class GameTests
     [InlineData(19, 0)]
     [InlineData(20, 1)]
     [InlineData(40, 2)]
-    public void L11_NextLevelsPagesAsFarAsTheStarsAllow(int stars, int lastPage)
+    public void NextLevelsPagesAsFarAsTheStarsAllow(int stars, int lastPage)
     {
         Level("Level1", "pref stars " + stars);
         Run("click MainCamera NextLevels", "click MainCamera NextLevels", "click MainCamera NextLevels", "frames 1");
@@ -324,7 +324,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L11_DraggingPicksThePageAndTheContentSettles()
+    public void DraggingPicksThePageAndTheContentSettles()
     {
         Level("Level1", "mouse 1", "move ScrollContent 0 0");
         Assert.Equal(1, Game.levelsBarNumber);
@@ -336,7 +336,7 @@ public class GameTests
     }
 
     [Fact]
-    public void L12_SceneChanges()
+    public void SceneChanges()
     {
         Level("Level4", "set MainCamera parkedCars 1");
         Run("click MainCamera Restart", "frames 1");
@@ -349,14 +349,14 @@ public class GameTests
     }
 
     [Fact]
-    public void L13_RightAltAddsAStar()
+    public void RightAltAddsAStar()
     {
         Level("Level1", "pref stars 4", "key RightAlt");
         Assert.Equal(5, PlayerPrefs.GetInt("stars"));
     }
 
     [Fact]
-    public void L14_QuittingSetsOpenLogo()
+    public void QuittingSetsOpenLogo()
     {
         Level("Level1");
         menuController.openLogo = 0;
