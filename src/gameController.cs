@@ -881,9 +881,7 @@ public class gameController : MonoBehaviour
                             Ad.GetComponent<ADBannerFullscreen>().ShotRewardBasedAd();
                         }
 
-                        string nextLevel = levelNames[i + 1];
-
-                        SceneManager.LoadScene(nextLevel);
+                        SceneManager.LoadScene(levelNames[i + 1]);
                         
                     }
                 }
