@@ -122,7 +122,7 @@ public class gameController : MonoBehaviour
 
     public Color timerEndsColor;
 
-    private Color timerNormalColor = new Color(1, 1, 1, 1);
+    private Color timerNormalColor = Color.white;
 
     private AudioSource timerEndsSound;
 

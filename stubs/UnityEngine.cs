@@ -322,6 +322,8 @@ namespace UnityEngine
             this.a = a;
         }
 
+        public static Color white => new Color(1f, 1f, 1f, 1f);
+
         public override string ToString() => $"RGBA({r:0.##}, {g:0.##}, {b:0.##}, {a:0.##})";
     }
 
@@ -434,13 +436,13 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         public string text = "";
-        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Color color = Color.white;
     }
 
     public class Image : Behaviour
     {
         public Sprite sprite;
-        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Color color = Color.white;
     }
 
     public class Button : Behaviour
