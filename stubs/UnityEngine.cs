@@ -101,11 +101,6 @@ namespace UnityEngine
             Engine.Step(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            coroutines.RemoveAll(c => c.Key == routine);
-        }
-
         public void StopAllCoroutines()
         {
             coroutines.Clear();
